@@ -9,8 +9,8 @@ using MECenterLib.Service;
 namespace MECenterLib.Operation
 {
     /// <summary>
-    /// Without parameters every service is restarted. Named services are only started, and one
-    /// already running counts as success.
+    /// Without parameters every service is restarted, otherwise only the named ones; failed names
+    /// go into ErrorData.
     /// </summary>
     public class ServiceRestarter : OperationManager
     {
@@ -44,7 +44,7 @@ namespace MECenterLib.Operation
             var servicesFailToRestart = new List<string>();
             parameters.ForEach(name =>
             {
-                if (controller.OperatesOn(name, ServiceOperation.Start).Item1)
+                if (controller.OperatesOn(name, ServiceOperation.Restart).Item1)
                 {
                     return;
                 }
@@ -58,7 +58,7 @@ namespace MECenterLib.Operation
                 return response;
             }
 
-            response.ErrorMessage = "There are services fail to start";
+            response.ErrorMessage = "There are services fail to restart";
             response.ErrorData = servicesFailToRestart;
             
             return response;

@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Text.Json;
+using Xunit;
+
+// Tests change the working directory and the environment, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MECenterLib.Tests
+{
+    /// <summary>
+    /// Runs each test in a new temporary folder, as the front end would run the library inside a
+    /// MeshExpert install: SCM_STATE_DIR is its scm/ folder and the working directory is its
+    /// meshexpert/server/ folder.
+    /// </summary>
+    public abstract class CommandTest : IDisposable
+    {
+        protected const string Mongo = "Meshexpert-Mongo";
+        protected const string Server = "Meshexpert-Server";
+
+        private readonly string _oldDirectory = Environment.CurrentDirectory;
+        private readonly string _root = Directory.CreateTempSubdirectory("mecenter").FullName;
+
+        protected CommandTest()
+        {
+            Directory.CreateDirectory(StateDirectory);
+            Environment.SetEnvironmentVariable("SCM_STATE_DIR", StateDirectory);
+            Directory.CreateDirectory(InstallPath("server"));
+            Environment.CurrentDirectory = InstallPath("server");
+        }
+
+        private string StateDirectory => Path.Combine(_root, "scm");
+
+        protected string InstallPath(string path) => Path.Combine(_root, "meshexpert", path);
+
+        /// <summary>
+        /// Sends the command as the front end does, a JSON string; absent members are null.
+        /// </summary>
+        protected static T Invoke<T>(string on, string name, string[] parameters = null, string data = null) =>
+            (T) new Startup().Invoke(JsonSerializer.Serialize(new {on, name, parameters, data})).Result;
+
+        protected void SetStatus(string service, string status) =>
+            File.WriteAllText(Path.Combine(StateDirectory, service), status);
+
+        protected string StatusOf(string service) =>
+            File.ReadAllText(Path.Combine(StateDirectory, service)).Trim();
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = _oldDirectory;
+            Directory.Delete(_root, true);
+        }
+    }
+}
