@@ -10,8 +10,8 @@ namespace MECenterLib.Tests
 {
     /// <summary>
     /// Runs each test in a new temporary folder, as the front end would run the library inside a
-    /// MeshExpert install: SCM_STATE_DIR is its scm/ folder and the working directory is its
-    /// meshexpert/server/ folder.
+    /// MeshExpert install: SCM_STATE_DIR is its scm/ folder, meshexpert/ is a copy of the stand-in
+    /// install stubs/meshexpert/, and the working directory is its server/ folder.
     /// </summary>
     public abstract class CommandTest : IDisposable
     {
@@ -25,7 +25,19 @@ namespace MECenterLib.Tests
         {
             Directory.CreateDirectory(StateDirectory);
             Environment.SetEnvironmentVariable("SCM_STATE_DIR", StateDirectory);
+            var stubs = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(stubs.FullName, "MECenterLib.slnx")))
+            {
+                stubs = stubs.Parent;
+            }
+
+            Directory.CreateDirectory(InstallPath("services/mongo"));
             Directory.CreateDirectory(InstallPath("server"));
+            foreach (var file in new[] {"server/service_conf.toml", "server/MeshExpert-Server.exe", "services/mongo/mongod.exe"})
+            {
+                File.Copy(Path.Combine(stubs.FullName, "stubs/meshexpert", file), InstallPath(file));
+            }
+
             Environment.CurrentDirectory = InstallPath("server");
         }
 
