@@ -11,7 +11,8 @@ namespace MECenterLib.Tests
     /// <summary>
     /// Runs each test in a new temporary folder, as the front end would run the library inside a
     /// MeshExpert install: SCM_STATE_DIR is its scm/ folder, meshexpert/ is a copy of the stand-in
-    /// install stubs/meshexpert/, and the working directory is its server/ folder.
+    /// install stubs/meshexpert/, and the working directory is its server/ folder. stubs/bin/, with
+    /// the cmd.exe and NSSM stand-ins, goes first on PATH.
     /// </summary>
     public abstract class CommandTest : IDisposable
     {
@@ -29,6 +30,13 @@ namespace MECenterLib.Tests
             while (!File.Exists(Path.Combine(stubs.FullName, "MECenterLib.slnx")))
             {
                 stubs = stubs.Parent;
+            }
+
+            var bin = Path.Combine(stubs.FullName, "stubs/bin");
+            var path = Environment.GetEnvironmentVariable("PATH");
+            if (!path.StartsWith(bin))
+            {
+                Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
             }
 
             Directory.CreateDirectory(InstallPath("services/mongo"));

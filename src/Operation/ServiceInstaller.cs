@@ -7,8 +7,8 @@ using MECenterLib.Utils;
 namespace MECenterLib.Operation
 {
     /// <summary>
-    /// Without parameters it installs all services. With names it only starts each one, and the Ok
-    /// result depends on that start.
+    /// Without parameters it installs all services. With names it installs each one, and failed
+    /// names go into ErrorData.
     /// </summary>
     public class ServiceInstaller : OperationManager
     {
@@ -25,7 +25,7 @@ namespace MECenterLib.Operation
             List<string> servicesFailToInstall = new List<string>();
             parameters.ForEach(name =>
             {
-                if (controller.OperatesOn(name, ServiceOperation.Start))
+                if (controller.OperatesOn(name, ServiceOperation.Install))
                 {
                     return;
                 }

@@ -200,8 +200,8 @@ namespace MECenterLib.Service
                 case ServiceOperation.Restart:
                     return "SERVICE_RUNNING".Equals(resultB);
                 case ServiceOperation.Install:
-                    // Install always reports false here, even when the status check passed.
-                    return false;
+                    // The status check above has found the service installed.
+                    return true;
                 default:
                     return false;
             }
