@@ -26,13 +26,13 @@ namespace MECenterLib.Tests
         {
             Directory.CreateDirectory(StateDirectory);
             Environment.SetEnvironmentVariable("SCM_STATE_DIR", StateDirectory);
-            var stubs = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(stubs.FullName, "MECenterLib.slnx")))
+            var root = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "MECenterLib.slnx")))
             {
-                stubs = stubs.Parent;
+                root = root.Parent;
             }
 
-            var bin = Path.Combine(stubs.FullName, "stubs/bin");
+            var bin = Path.Combine(root.FullName, "stubs/bin");
             var path = Environment.GetEnvironmentVariable("PATH");
             if (!path.StartsWith(bin))
             {
@@ -43,7 +43,7 @@ namespace MECenterLib.Tests
             Directory.CreateDirectory(InstallPath("server"));
             foreach (var file in new[] {"server/service_conf.toml", "server/MeshExpert-Server.exe", "services/mongo/mongod.exe"})
             {
-                File.Copy(Path.Combine(stubs.FullName, "stubs/meshexpert", file), InstallPath(file));
+                File.Copy(Path.Combine(root.FullName, "stubs/meshexpert", file), InstallPath(file));
             }
 
             Environment.CurrentDirectory = InstallPath("server");
