@@ -9,54 +9,33 @@ namespace MECenterLib.Tests
         private static PortalResponse<MeshExpertService, string> Run(string name, params string[] services) =>
             Invoke<PortalResponse<MeshExpertService, string>>("service", name, services.Length > 0 ? services : null);
 
-        [Fact]
-        public void StartAllStartsBothServices()
+        [Theory]
+        [InlineData("start", "Stopped", "Running")]
+        [InlineData("stop", "Running", "Stopped")]
+        public void AllServicesAreChanged(string name, string from, string to)
         {
-            SetStatus(Mongo, "Stopped");
-            SetStatus(Server, "Stopped");
+            SetStatus(Mongo, from);
+            SetStatus(Server, from);
 
-            var response = Run("start");
+            var response = Run(name);
 
             Assert.True(response.Ok);
-            Assert.All(response.Result, s => Assert.Equal("Running", s.Status));
-            Assert.Equal("Running", StatusOf(Mongo));
-            Assert.Equal("Running", StatusOf(Server));
+            Assert.All(response.Result, s => Assert.Equal(to, s.Status));
+            Assert.Equal(to, StatusOf(Mongo));
+            Assert.Equal(to, StatusOf(Server));
         }
 
-        [Fact]
-        public void StartNamedStartsOnlyThatService()
+        [Theory]
+        [InlineData("start", "Stopped", "Running")]
+        [InlineData("stop", "Running", "Stopped")]
+        public void OnlyTheNamedServiceIsChanged(string name, string from, string to)
         {
-            SetStatus(Mongo, "Stopped");
-            SetStatus(Server, "Stopped");
+            SetStatus(Mongo, from);
+            SetStatus(Server, from);
 
-            Assert.True(Run("start", Mongo).Ok);
-            Assert.Equal("Running", StatusOf(Mongo));
-            Assert.Equal("Stopped", StatusOf(Server));
-        }
-
-        [Fact]
-        public void StopAllStopsBothServices()
-        {
-            SetStatus(Mongo, "Running");
-            SetStatus(Server, "Running");
-
-            var response = Run("stop");
-
-            Assert.True(response.Ok);
-            Assert.All(response.Result, s => Assert.Equal("Stopped", s.Status));
-            Assert.Equal("Stopped", StatusOf(Mongo));
-            Assert.Equal("Stopped", StatusOf(Server));
-        }
-
-        [Fact]
-        public void StopNamedStopsOnlyThatService()
-        {
-            SetStatus(Mongo, "Running");
-            SetStatus(Server, "Running");
-
-            Assert.True(Run("stop", Server).Ok);
-            Assert.Equal("Running", StatusOf(Mongo));
-            Assert.Equal("Stopped", StatusOf(Server));
+            Assert.True(Run(name, Mongo).Ok);
+            Assert.Equal(to, StatusOf(Mongo));
+            Assert.Equal(from, StatusOf(Server));
         }
 
         [Theory]

@@ -60,6 +60,7 @@ namespace System.ServiceProcess
 
         private void SetStatus(ServiceControllerStatus status)
         {
+            // Reading Status throws, as the real controller does, when the service is not installed.
             _ = Status;
             File.WriteAllText(StateFile, status.ToString());
         }
