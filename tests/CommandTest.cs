@@ -12,7 +12,8 @@ namespace MECenterLib.Tests
     /// Runs each test in a new temporary folder, as the front end would run the library inside a
     /// MeshExpert install: SCM_STATE_DIR is its scm/ folder, meshexpert/ is a copy of the stand-in
     /// install stubs/meshexpert/, and the working directory is its server/ folder. stubs/bin/, with
-    /// the cmd.exe and NSSM stand-ins, goes first on PATH.
+    /// the cmd.exe and NSSM stand-ins, goes first on PATH. The folder's name has a space, as
+    /// Windows install folders often do.
     /// </summary>
     public abstract class CommandTest : IDisposable
     {
@@ -20,7 +21,7 @@ namespace MECenterLib.Tests
         protected const string Server = "Meshexpert-Server";
 
         private readonly string _oldDirectory = Environment.CurrentDirectory;
-        private readonly string _root = Directory.CreateTempSubdirectory("mecenter").FullName;
+        private readonly string _root = Directory.CreateTempSubdirectory("mecenter ").FullName;
 
         protected CommandTest()
         {

@@ -1,11 +1,13 @@
 using System.IO;
+using MECenterLib.Configuration;
 using MECenterLib.Model;
 using Xunit;
 
 namespace MECenterLib.Tests
 {
     /// <summary>
-    /// configuration_edit and service_version, on the copy of the stand-in install.
+    /// configuration_edit, the configuration it reads, and service_version, on the copy of the stand-in
+    /// install.
     /// </summary>
     public class InstallFileTests : CommandTest
     {
@@ -31,6 +33,17 @@ namespace MECenterLib.Tests
 
             Assert.Equal(ok, response.Ok);
             Assert.Equal(before, File.ReadAllText(InstallPath("server/service_conf.toml")));
+        }
+
+        [Fact]
+        public void ViewReadsQuotedAndUnquotedValues()
+        {
+            File.AppendAllText(InstallPath("server/service_conf.toml"), "workers = 4\n");
+
+            var settings = new Configurator().View();
+
+            Assert.Equal("8080", settings["port"]);
+            Assert.Equal("4", settings["workers"]);
         }
 
         [Fact]

@@ -1,11 +1,12 @@
 using System.IO;
 using MECenterLib.Model;
+using MECenterLib.Service;
 using Xunit;
 
 namespace MECenterLib.Tests
 {
     /// <summary>
-    /// service_install, through the cmd.exe and NSSM stand-ins.
+    /// service_install, and the NSSM controller it runs on, through the cmd.exe and NSSM stand-ins.
     /// </summary>
     public class InstallTests : CommandTest
     {
@@ -17,6 +18,17 @@ namespace MECenterLib.Tests
 
             Assert.True(installed);
             Assert.Equal(new[] {Mongo + ":Stopped", Server + ":Stopped"}, status.ErrorData);
+        }
+
+        [Fact]
+        public void StopAllThroughNssmRecordsStopped()
+        {
+            SetStatus(Mongo, "Running");
+            SetStatus(Server, "Running");
+            var controller = new ServiceController();
+
+            Assert.True(controller.OperatesOnAll(ServiceOperation.Stop));
+            Assert.All(controller.GetServiceDic(), s => Assert.Equal("Stopped", s.Status));
         }
 
         [Fact]

@@ -14,13 +14,17 @@ namespace MECenterLib.Tests
 
             Invoke<object>("log", "write", new[] {"Front", "Warn"}, "disk low");
             Invoke<object>("log", "write", data: "started");
+            var module = Invoke<PortalResponse<object, object>>("log", "write", new[] {"Front"}, "two\nlines");
             var all = Invoke<PortalResponse<string, object>>("log", "view", new[] {date});
             var warnings = Invoke<PortalResponse<string, object>>("log", "view", new[] {date, "Warn"});
 
+            Assert.True(module.Ok);
             Assert.True(all.Ok);
             Assert.Collection(all.Result,
                 line => Assert.EndsWith(" [Front] Warn  disk low", line),
-                line => Assert.EndsWith(" [Default] Info  started", line));
+                line => Assert.EndsWith(" [Default] Info  started", line),
+                line => Assert.EndsWith(" [Front] Info  two", line),
+                line => Assert.Equal("lines", line));
             Assert.EndsWith(" [Front] Warn  disk low", Assert.Single(warnings.Result));
         }
 

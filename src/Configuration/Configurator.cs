@@ -69,8 +69,9 @@ namespace MECenterLib.Configuration
             // Lines with no '=' or more than one are skipped.
             if (tokens == null || tokens.Length != 2) return null;
             var key = tokens[0].Trim();
-            // The value must be quoted: key = "abc" gives abc. Without a quote, index 1 throws.
-            var value = tokens[1].Trim().Split('"')[1];
+            // A quoted value is taken from between its quotes: key = "abc" gives abc; others whole.
+            var value = tokens[1].Trim();
+            value = value.Contains('"') ? value.Split('"')[1] : value;
             return new Tuple<string, string>(key, value);
         }
     }

@@ -22,13 +22,14 @@ namespace MECenterLib.Logger
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {
-                    // Token 2 is the level only while the timestamp and module contain no spaces.
+                    // Token 2 is the level only while the timestamp and module contain no spaces. A
+                    // line with fewer tokens, such as a message's second line, has no level.
                     var tokens = line.Split(' ');
                     if (string.IsNullOrEmpty(logLevel))
                     {
                         logs.Add(line);
                     }
-                     else if (tokens[2].Equals(logLevel))
+                     else if (tokens.Length > 2 && tokens[2].Equals(logLevel))
                         {
                             logs.Add(line);
                         }

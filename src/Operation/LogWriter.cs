@@ -5,8 +5,8 @@ using MECenterLib.Model;
 namespace MECenterLib.Operation
 {
     /// <summary>
-    /// Empty data writes nothing. With parameters both the first and second one are read, so a
-    /// single parameter throws.
+    /// Empty data writes nothing. The parameters give the module and then the level, which is Info
+    /// when only the module is given.
     /// </summary>
     public class LogWriter: OperationManager
     {
@@ -22,7 +22,7 @@ namespace MECenterLib.Operation
             }
             else
             {
-                MELogger.Log(parameters[0],parameters[1],data);
+                MELogger.Log(parameters[0], parameters.Count > 1 ? parameters[1] : "Info", data);
             }
             return new PortalResponse<object, object>{ Ok = true};
         }

@@ -140,7 +140,7 @@ namespace MECenterLib.Service
                 string commandLine;
                 if (command == ServiceOperation.Install)
                 {
-                    commandLine = GetCommand(name, command) + " " + _servicePathMapping[name] + "&exit";
+                    commandLine = GetCommand(name, command) + " \"" + _servicePathMapping[name] + "\"&exit";
                 }
                 else
                 {
@@ -208,8 +208,8 @@ namespace MECenterLib.Service
         }
 
         /// <summary>
-        /// The boolean result is reduced to "Running" or "Stopped", so a successful Stop is
-        /// recorded as "Running".
+        /// The boolean result is reduced to "Running" or "Stopped"; for Stop, success means
+        /// "Stopped".
         /// </summary>
         public bool OperatesOnAll(ServiceOperation operation)
         {
@@ -219,11 +219,11 @@ namespace MECenterLib.Service
                 var result = OperatesOn(service.Name, operation);
                 if (result)
                 {
-                    Modify(service,"Running");
+                    Modify(service, operation == ServiceOperation.Stop ? "Stopped" : "Running");
                 }
                 else
                 {
-                    Modify(service, "Stopped");
+                    Modify(service, operation == ServiceOperation.Stop ? "Running" : "Stopped");
                     success = false;
                 }
             });
@@ -292,8 +292,9 @@ namespace MECenterLib.Service
         }
         
         /// <summary>
-        /// Takes the exe path from the service's ImagePath registry value. A quoted path with
-        /// arguments is cut at the first space, so an unquoted path containing spaces is cut short.
+        /// Takes the exe path from the service's ImagePath registry value. A quoted path is taken
+        /// from between its quotes; an unquoted one with arguments is cut at the first space, so an
+        /// unquoted path containing spaces is cut short.
         /// </summary>
         private string GetServicePath(string name)
         {
@@ -313,8 +314,8 @@ namespace MECenterLib.Service
             Console.WriteLine(imagePath);
             var extPath = ExpandEnvironmentVariables(imagePath);
             var arr = extPath.Split(' ');
-            // With no space in the path the full string is kept, quotes included.
-            var extExePath = arr.Length > 1 ? arr[0].Replace("\"", "") : extPath;
+            var extExePath = extPath.StartsWith("\"") ? extPath.Split('"')[1]
+                : arr.Length > 1 ? arr[0].Replace("\"", "") : extPath;
 
             if (!extExePath.EndsWith(".exe"))
             {

@@ -15,7 +15,7 @@ namespace MECenterLib.Service
         private readonly List<MeshExpertService> _services;
         private enum SimpleServiceCustomCommands
         {
-            RestartWorker = 0
+            RestartWorker = 128
         }
 
         public ServiceControllerII()
@@ -69,7 +69,7 @@ namespace MECenterLib.Service
         {
             // Constructing the controller does not check the name; an unknown service throws when
             // Status is first read.
-            var sc = GetServiceController(name);
+            using var sc = GetServiceController(name);
             switch (operation)
             {
                 case ServiceOperation.Start:
@@ -113,7 +113,7 @@ namespace MECenterLib.Service
 
                     return new Tuple<bool, string>(true, sc.Status.ToString());
                 case ServiceOperation.Restart:
-                    // Sends custom command 0 to the service; success is judged only by it being
+                    // Sends custom command 128 to the service; success is judged only by it being
                     // Running after the wait.
                     sc.ExecuteCommand((int) SimpleServiceCustomCommands.RestartWorker);
                     int counter = 0;

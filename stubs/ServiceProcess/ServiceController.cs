@@ -13,7 +13,7 @@ namespace System.ServiceProcess
         Running = 4
     }
 
-    public class ServiceController
+    public class ServiceController : ComponentModel.Component
     {
         private readonly string _name;
 
@@ -54,9 +54,17 @@ namespace System.ServiceProcess
         }
 
         /// <summary>
-        /// A stand-in service has no worker to act on the command: it stays as it is.
+        /// A stand-in service has no worker to act on the command: it stays as it is. As the real
+        /// manager does, it refuses a custom command outside 128 to 255.
         /// </summary>
-        public void ExecuteCommand(int command) => _ = Status;
+        public void ExecuteCommand(int command)
+        {
+            _ = Status;
+            if (command < 128 || command > 255)
+            {
+                throw new InvalidOperationException($"Cannot control {_name} service on computer '.'.");
+            }
+        }
 
         private void SetStatus(ServiceControllerStatus status)
         {
