@@ -6,8 +6,8 @@ using Xunit;
 namespace MECenterLib.Tests
 {
     /// <summary>
-    /// configuration_edit, the configuration it reads, and service_version, on the copy of the stand-in
-    /// install.
+    /// configuration_edit, the configuration it reads, and service_version, on the copy of the
+    /// stand-in install.
     /// </summary>
     public class InstallFileTests : CommandTest
     {

@@ -22,7 +22,7 @@ namespace MECenterLib.Operation
             }
             else
             {
-                MELogger.Log(parameters[0], parameters.Count > 1 ? parameters[1] : "Info", data);
+                MELogger.Log(parameters[0], parameters.Count > 1 ? parameters[1] : nameof(LogLevel.Info), data);
             }
             return new PortalResponse<object, object>{ Ok = true};
         }
