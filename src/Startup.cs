@@ -22,9 +22,9 @@ namespace MECenterLib
                 var command = JsonUtil.Deserialize<Command>(json);
                 // The handler key is "on_name", e.g. on "service" and name "start" give
                 // "service_start".
-                var c = command.On + "_" + command.Name;
+                var key = command.On + "_" + command.Name;
                 var manager = new OperationManager();
-                return manager.Get(c).Do(command.Parameters, command.Data);
+                return manager.Get(key).Do(command.Parameters, command.Data);
             }
             catch (Exception e)
             {

@@ -40,7 +40,7 @@ namespace MECenterLib.Operation
                 return response;
             }
 
-            bool success1 = true;
+            bool allStopped = true;
             var servicesFailToStop = new List<string>();
             parameters.ForEach(name =>
             {
@@ -49,11 +49,11 @@ namespace MECenterLib.Operation
                     return;
                 }
 
-                success1 = false;
+                allStopped = false;
                 servicesFailToStop.Add(name);
             });
-            response.Ok = success1;
-            if (success1)
+            response.Ok = allStopped;
+            if (allStopped)
             {
                 return response;
             }

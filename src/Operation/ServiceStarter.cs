@@ -37,7 +37,7 @@ namespace MECenterLib.Operation
                 return response;
             }
 
-            bool success1 = true;
+            bool allStarted = true;
             List<string> servicesFailToStart = new List<string>();
             parameters.ForEach(name =>
             {
@@ -45,11 +45,11 @@ namespace MECenterLib.Operation
                 {
                     return;
                 }
-                success1 = false;
+                allStarted = false;
                 servicesFailToStart.Add(name);
             });
-            response.Ok = success1;
-            if (success1)
+            response.Ok = allStarted;
+            if (allStarted)
             {
                 return response;
             }

@@ -85,14 +85,14 @@ namespace MECenterLib.Service
         /// </summary>
         private static string GetResult(Process process)
         {
-            string results = null;
+            string lastLine = null;
             while (!process.StandardOutput.EndOfStream)
             {
-                var result = process.StandardOutput.ReadLine();
-                while (!string.IsNullOrEmpty(result))
+                var line = process.StandardOutput.ReadLine();
+                while (!string.IsNullOrEmpty(line))
                 {
-                    results = result;
-                    result = process.StandardOutput.ReadLine();
+                    lastLine = line;
+                    line = process.StandardOutput.ReadLine();
                 }
             }
 
@@ -106,9 +106,9 @@ namespace MECenterLib.Service
             }
 
             MELogger.Log(typeof(ServiceController).FullName, LogLevel.Info,
-                "Executed result of the command: " + results);
+                "Executed result of the command: " + lastLine);
 
-            return results;
+            return lastLine;
         }
 
         /// <summary>
@@ -179,12 +179,12 @@ namespace MECenterLib.Service
         /// </summary>
         public bool OperatesOn(string name, ServiceOperation operation)
         {
-            var resultA = RunCommand(name, operation);
-            MELogger.Log(typeof(ServiceController).FullName, LogLevel.Info, resultA);
-            var resultB = ServiceOperation.Status != operation
+            var operationResult = RunCommand(name, operation);
+            MELogger.Log(typeof(ServiceController).FullName, LogLevel.Info, operationResult);
+            var statusResult = ServiceOperation.Status != operation
                 ? RunCommand(name, ServiceOperation.Status)
-                : resultA;
-            if (!"SERVICE_RUNNING".Equals(resultB) && !"SERVICE_STOPPED".Equals(resultB))
+                : operationResult;
+            if (!"SERVICE_RUNNING".Equals(statusResult) && !"SERVICE_STOPPED".Equals(statusResult))
             {
                 ModifyByName(name, "Not installed");
                 return false;
@@ -192,13 +192,13 @@ namespace MECenterLib.Service
             switch (operation)
             {
                 case ServiceOperation.Status:
-                    return "SERVICE_RUNNING".Equals(resultA);
+                    return "SERVICE_RUNNING".Equals(operationResult);
                 case ServiceOperation.Start:
-                    return "SERVICE_RUNNING".Equals(resultB);
+                    return "SERVICE_RUNNING".Equals(statusResult);
                 case ServiceOperation.Stop:
-                    return "SERVICE_STOPPED".Equals(resultB);
+                    return "SERVICE_STOPPED".Equals(statusResult);
                 case ServiceOperation.Restart:
-                    return "SERVICE_RUNNING".Equals(resultB);
+                    return "SERVICE_RUNNING".Equals(statusResult);
                 case ServiceOperation.Install:
                     // The status check above has found the service installed.
                     return true;
