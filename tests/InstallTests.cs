@@ -28,7 +28,7 @@ namespace MECenterLib.Tests
             var controller = new ServiceController();
 
             Assert.True(controller.OperatesOnAll(ServiceOperation.Stop));
-            Assert.All(controller.GetServiceDic(), s => Assert.Equal("Stopped", s.Status));
+            Assert.All(controller.GetServiceList(), s => Assert.Equal("Stopped", s.Status));
         }
 
         [Fact]

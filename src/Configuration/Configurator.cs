@@ -48,19 +48,19 @@ namespace MECenterLib.Configuration
         public Dictionary<string, string> View()
         {
             var filePath = $"{Directory.GetParent(Environment.CurrentDirectory)}{ConfigFile}";
-            var lines = new Dictionary<string, string>();
+            var entries = new Dictionary<string, string>();
             using (var reader = new StreamReader(filePath))
             {
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {
-                    var tokens = Parse(line);
-                    if (tokens != null)
-                        lines.Add(tokens.Item1, tokens.Item2);
+                    var entry = Parse(line);
+                    if (entry != null)
+                        entries.Add(entry.Item1, entry.Item2);
                 }
             }
 
-            return lines;
+            return entries;
         }
 
         private static Tuple<string, string> Parse(string line)

@@ -16,8 +16,8 @@ namespace MECenterLib.Logger
         {
             var logs = new List<string>();
             // Must match the file name WriteTo builds: short date with '/' replaced by '-'.
-            var folder = $"{Environment.CurrentDirectory}/logs/log_{date}.log";
-            using (var reader = new StreamReader(folder))
+            var filePath = $"{Environment.CurrentDirectory}/logs/log_{date}.log";
+            using (var reader = new StreamReader(filePath))
             {
                 string line;
                 while ((line = reader.ReadLine()) != null)

@@ -24,14 +24,14 @@ namespace MECenterLib.Operation
                 response.Ok = success;
                 if (success)
                 {
-                    response.Result = controller.GetServiceDic();
+                    response.Result = controller.GetServiceList();
                 }
                 else
                 {
                     response.ErrorMessage = "There are services fail to stop";
                     // Lists every service whose stored status is not Stopped after the stop
                     // attempts.
-                    response.ErrorData = controller.GetServiceDic()
+                    response.ErrorData = controller.GetServiceList()
                         .Where(s => !ServiceControllerStatus.Stopped.ToString().Equals(s.Status))
                         .Select(s => s.Name)
                         .ToList();

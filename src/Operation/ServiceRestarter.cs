@@ -24,14 +24,14 @@ namespace MECenterLib.Operation
                 response.Ok = success;
                 if (success)
                 {
-                    response.Result = controller.GetServiceDic();
+                    response.Result = controller.GetServiceList();
                 }
                 else
                 {
                     response.ErrorMessage = "There are services fail to restart";
                     // Failures are taken from the stored statuses, so any service not recorded as
                     // Running is listed.
-                    response.ErrorData = controller.GetServiceDic()
+                    response.ErrorData = controller.GetServiceList()
                         .Where(s => !ServiceControllerStatus.Running.ToString().Equals(s.Status))
                         .Select(s => s.Name)
                         .ToList();

@@ -23,12 +23,12 @@ namespace MECenterLib.Operation
                 response.Ok = success;
                 if (success)
                 {
-                    response.Result = controller.GetServiceDic();
+                    response.Result = controller.GetServiceList();
                 }
                 else
                 {
                     response.ErrorMessage = "There are services fail to start";
-                    response.ErrorData = controller.GetServiceDic()
+                    response.ErrorData = controller.GetServiceList()
                         .Where(s => !ServiceControllerStatus.Running.ToString().Equals(s.Status))
                         .Select(s => s.Name)
                         .ToList();

@@ -168,7 +168,7 @@ namespace MECenterLib.Service
             return _services;
         }
 
-        public List<MeshExpertService> GetServiceDic()
+        public List<MeshExpertService> GetServiceList()
         {
             return _services;
         }
