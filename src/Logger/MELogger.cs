@@ -50,11 +50,11 @@ namespace MECenterLib.Logger
         /// </summary>
         public static void Log(string module, LogLevel level, string message) =>
             WriteTo(
-                $"{GetFormattedDateTime()} {$"[{module}]"} {Enum.GetName(typeof(LogLevel), level)}  {message}");
+                $"{GetFormattedDateTime()} [{module}] {Enum.GetName(typeof(LogLevel), level)}  {message}");
 
         public static void Log(string module, string level, string message) =>
             WriteTo(
-                $"{GetFormattedDateTime()} {$"[{module}]"} {level}  {message}");
+                $"{GetFormattedDateTime()} [{module}] {level}  {message}");
 
         /// <summary>
         /// Spaces and slashes become '-', so the whole timestamp stays one space-free token.

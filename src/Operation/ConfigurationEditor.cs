@@ -22,8 +22,7 @@ namespace MECenterLib.Operation
             }
             var serviceConfigProperties
                 = JsonUtil.Deserialize<Dictionary<string,string>>(data,true);
-            var result=  configurator.Edit(serviceConfigProperties);
-            response.Ok = result;
+            response.Ok = configurator.Edit(serviceConfigProperties);
 
             return response;
         }

@@ -19,11 +19,11 @@ namespace MECenterLib.Operation
             {
                 {
                     @"Meshexpert-Server",
-                    Directory.GetParent(@Environment.CurrentDirectory) + @"/server/MeshExpert-Server.exe"
+                    Directory.GetParent(Environment.CurrentDirectory) + @"/server/MeshExpert-Server.exe"
                 },
                 {
                     @"Meshexpert-Mongo",
-                    Directory.GetParent(@Environment.CurrentDirectory) + @"/services/mongo/mongod.exe"
+                    Directory.GetParent(Environment.CurrentDirectory) + @"/services/mongo/mongod.exe"
                 }
             };
             var controller = new ServiceController();

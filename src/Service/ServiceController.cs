@@ -31,11 +31,11 @@ namespace MECenterLib.Service
             {
                 {
                     @"Meshexpert-Mongo",
-                    Directory.GetParent(@Environment.CurrentDirectory) + @"/services/mongo/mongod.exe"
+                    Directory.GetParent(Environment.CurrentDirectory) + @"/services/mongo/mongod.exe"
                 },
                 {
                     @"Meshexpert-Server",
-                    Directory.GetParent(@Environment.CurrentDirectory) + @"/server/MeshExpert-Server.exe"
+                    Directory.GetParent(Environment.CurrentDirectory) + @"/server/MeshExpert-Server.exe"
                 }
             };
         }
@@ -133,8 +133,7 @@ namespace MECenterLib.Service
                 return null;
             }
 
-            var process = CreateProcess();
-            using (process)
+            using (var process = CreateProcess())
             {
                 process.Start();
                 string commandLine;
